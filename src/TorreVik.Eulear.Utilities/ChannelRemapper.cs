@@ -3,7 +3,6 @@ namespace TorreVik.Eulear.Utilities
    using System;
    using System.Collections.Generic;
    using System.Linq;
-   using System.Linq.Extensions;
 
    public class ChannelRemapper
    {

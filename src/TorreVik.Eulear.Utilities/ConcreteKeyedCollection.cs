@@ -5,7 +5,6 @@ namespace TorreVik.Eulear.Utilities
    using System.Collections.ObjectModel;
    using System.Diagnostics.CodeAnalysis;
    using System.Linq;
-   using System.Linq.Extensions;
 
    /// <summary>
    /// Concrete keyed collection.

@@ -2,7 +2,6 @@ namespace TorreVik.Eulear.Utilities
 {
    using System.Collections.Generic;
    using System.Linq;
-   using System.Linq.Extensions;
 
    /// <summary>
    /// Exception methods.
