@@ -87,6 +87,18 @@ namespace TorreVik.Eulear.Utilities
 		}
 
 		/// <summary>
+		/// Converts a decimal to a fixed point integer.  This is the inverse of <see cref="FixedPointToDecimal"/>:
+		/// a negative value becomes the two's complement bit pattern of this fixed point type.
+		/// </summary>
+		/// <exception cref="ArgumentOutOfRangeException">If the value is out of the range representable by this fixed point type</exception>
+		public long DecimalToFixedPoint(decimal valueToConvertToFixedPointInteger)
+		{
+			ThrowIfDecimalIsOutOfRange("valueToConvertToFixedPointInteger", valueToConvertToFixedPointInteger);
+
+			return (long) CommonMath.StandardRound(valueToConvertToFixedPointInteger*ConversionFactor, 0) & Mask;
+		}
+
+		/// <summary>
 		/// Converts a decimal to a fixed point integer, clipping any value out of range to an in-range value
 		/// </summary>
 		public long DecimalToFixedPointClipped(decimal valueToConvertToFixedPointInteger)
