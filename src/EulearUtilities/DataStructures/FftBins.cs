@@ -130,7 +130,7 @@ namespace TorreVik.Eulear.Utilities
 		/// <returns>For each FFT bin, the interpolated gain</returns>
 		public IEnumerable<decimal> InterpolateToBins(IEnumerable<Point2D> points)
 		{
-			var pointCollection = new PointCollection(points);
+			var pointCollection = new PointCollection(points.OrderBy(p => p.X));
 			return pointCollection.InterpolateYValuesOnto(GetBinCentreFrequenciesHz());
 		}
 
