@@ -10,18 +10,13 @@ namespace TorreVik.Eulear.Utilities.Tests
     {
         private const string Channels = "<chs>\n<ch freq=\"0x10\" gain=\"12\"/>\n<ch oct=\"010\" gain=\"x\"/>\n</chs>";
 
-        private static int ToInt(string text, int numberBase)
-        {
-            return Convert.ToInt32(text, numberBase);
-        }
-
         [Fact]
         public void AttributesConvertToNumbers()
         {
             var channels = XElement.Parse(Channels).Elements().ToList();
 
-            Assert.Equal(16, channels[0].GetAttributeValueAsNumberInferringBaseOrThrow<int>("freq", ToInt));
-            Assert.Equal(8, channels[1].GetAttributeValueAsNumberInferringBaseOrThrow<int>("oct", ToInt));
+            Assert.Equal(16, channels[0].GetAttributeValueAsNumberInferringBaseOrThrow<int>("freq", Convert.ToInt32));
+            Assert.Equal(8, channels[1].GetAttributeValueAsNumberInferringBaseOrThrow<int>("oct", Convert.ToInt32));
             Assert.Equal(12, channels[0].GetAttributeValueAsNumberOrThrow("gain", int.Parse));
         }
 
