@@ -56,6 +56,20 @@ namespace TorreVik.Eulear.Utilities.Tests
         }
 
         [Fact]
+        public void BitShiftFormatKeepsValuesAsWideAsTheWords()
+        {
+            var factory = new VariableBitValuePackerFactory(false);
+            var packer = factory.GetPacker();
+            packer.AddValue(-5, 32);
+            packer.AddValue(0x12345678, 32);
+
+            Assert.Equal(new[] { -5, 0x12345678 }, packer.GetPackedData(32));
+            var unpacker = factory.GetUnpacker(new[] { -5, 0x12345678 }, 32);
+            Assert.Equal(-5, unpacker.RetrieveBitsAsSignedValue(32));
+            Assert.Equal(0x12345678, unpacker.RetrieveBitsAsValue(32));
+        }
+
+        [Fact]
         public void BitShiftUnpackerRefusesBadReads()
         {
             var factory = new VariableBitValuePackerFactory(false);

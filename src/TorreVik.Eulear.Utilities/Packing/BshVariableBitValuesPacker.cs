@@ -87,7 +87,7 @@ namespace TorreVik.Eulear.Utilities
 
          public int BitLength { get; }
 
-         public int MaskedValue => Value & ((1 << BitLength) - 1);
+         public int MaskedValue => Value & (int)((1L << BitLength) - 1);
       }
    }
 }

@@ -89,7 +89,7 @@ namespace TorreVik.Eulear.Utilities
 
       private static int GetBitsFromInt(int data, int startBit, int bitCount)
       {
-         return (data >> startBit) & ((1 << bitCount) - 1);
+         return (data >> startBit) & (int)((1L << bitCount) - 1);
       }
    }
 }
