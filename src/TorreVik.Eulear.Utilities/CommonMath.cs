@@ -106,10 +106,10 @@ namespace TorreVik.Eulear.Utilities
 
       public static string GetNumberAsOrdinalString(this int number)
       {
-         int firstTwoDigits = number % 100;
+         int lastTwoDigits = number % 100;
          int lastDigit = number % 10;
 
-         if (firstTwoDigits == 11 || firstTwoDigits == 12 || firstTwoDigits == 13)
+         if (lastTwoDigits == 11 || lastTwoDigits == 12 || lastTwoDigits == 13)
             return number + "th";
 
          switch (lastDigit)
@@ -130,15 +130,15 @@ namespace TorreVik.Eulear.Utilities
 
       public static T ConvertToNumberDeterminingBaseFromString<T>(string valueToConvert, NumberConverter<T> converter)
       {
-         var trimmedList = valueToConvert.Trim();
+         var trimmedValue = valueToConvert.Trim();
 
          int numberBase = 10;
-         if (trimmedList.StartsWith("0x"))
+         if (trimmedValue.StartsWith("0x"))
             numberBase = 16;
-         else if (trimmedList.StartsWith("0"))
+         else if (trimmedValue.StartsWith("0"))
             numberBase = 8;
 
-         return converter(trimmedList, numberBase);
+         return converter(trimmedValue, numberBase);
       }
 
       public static long SetBitIf(bool? b, int bit)

@@ -56,10 +56,10 @@ namespace TorreVik.Eulear.Utilities
       /// <param name="msgPrefix">Error message prefix.</param>
       public static void ThrowInvalidOperationIfAnyOutOfRange(this IEnumerable<decimal> valuesToCheck, decimal min, decimal max, string units, string msgPrefix)
       {
-         var valuesCommaString = valuesToCheck as IList<decimal> ?? valuesToCheck.ToList();
-         if (valuesCommaString.Any(t => t < min || t > max))
+         var valuesList = valuesToCheck as IList<decimal> ?? valuesToCheck.ToList();
+         if (valuesList.Any(t => t < min || t > max))
          {
-            ThrowInvalidOperationForAnyOutOfRange(valuesCommaString.ToCommaString(), min, max, units, msgPrefix);
+            ThrowInvalidOperationForAnyOutOfRange(valuesList.ToCommaString(), min, max, units, msgPrefix);
          }
       }
 
@@ -73,10 +73,10 @@ namespace TorreVik.Eulear.Utilities
       /// <param name="msgPrefix">Error message prefix.</param>
       public static void ThrowInvalidOperationIfAnyOutOfRange(this IEnumerable<int> valuesToCheck, int min, int max, string units, string msgPrefix)
       {
-         var valuesCommaString = valuesToCheck as IList<int> ?? valuesToCheck.ToList();
-         if (valuesCommaString.Any(t => t < min || t > max))
+         var valuesList = valuesToCheck as IList<int> ?? valuesToCheck.ToList();
+         if (valuesList.Any(t => t < min || t > max))
          {
-            ThrowInvalidOperationForAnyOutOfRange(valuesCommaString.ToCommaString(), min, max, units, msgPrefix);
+            ThrowInvalidOperationForAnyOutOfRange(valuesList.ToCommaString(), min, max, units, msgPrefix);
          }
       }
 

@@ -25,7 +25,7 @@ namespace TorreVik.Eulear.Utilities
             ChannelValues = channelValues.ToList();
             ChannelBoundaries = channelBoundaries.ToList();
 
-            ThrowifNoChannels();
+            ThrowIfNoChannels();
             ThrowIfAnyZeroWidthChannels();
 
             var lastEdgeIndex = ChannelBoundaries.Count - 1;
@@ -99,7 +99,7 @@ namespace TorreVik.Eulear.Utilities
             }
         }
 
-        private void ThrowifNoChannels()
+        private void ThrowIfNoChannels()
         {
             if (ChannelValues.Count < 1)
             {
