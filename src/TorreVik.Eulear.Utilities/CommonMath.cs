@@ -23,7 +23,7 @@ namespace TorreVik.Eulear.Utilities
       /// <returns>The rounded value.</returns>
       public static int StandardRound(double valueToRound)
       {
-         return (int)StandardRound((decimal)valueToRound);
+         return StandardRound((decimal)valueToRound);
       }
 
       /// <summary>
@@ -90,7 +90,7 @@ namespace TorreVik.Eulear.Utilities
       /// <returns>True iff all the bits in pattern are 1.0.</returns>
       public static bool BitsAreSet(this int toBeTested, int bits)
       {
-         return ((long)toBeTested).BitsAreSet((long)bits);
+         return ((long)toBeTested).BitsAreSet(bits);
       }
 
       /// <summary>

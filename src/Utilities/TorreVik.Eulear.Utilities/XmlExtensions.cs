@@ -19,10 +19,9 @@ namespace TorreVik.Eulear.Utilities
                 throw new ArgumentNullException("message");
             }
 
-            var localLineInfo = lineInfo;
-            return localLineInfo.HasLineInfo()
+            return lineInfo.HasLineInfo()
                 ? new XmlException(message, innerException, 
-                    localLineInfo.LineNumber, localLineInfo.LinePosition)
+                    lineInfo.LineNumber, lineInfo.LinePosition)
                 : new XmlException(message);
         }
 
