@@ -20,7 +20,7 @@ namespace TorreVik.Eulear.Utilities
 			
 			//we will represent fixed point integers as hex numbers, so we need a format string which
 			//describes how we will show these numbers
-			HexFormatString = "X" + ((TotalNumberOfBits + 4 - 1)/4);
+			HexFormatString = "X" + ((TotalNumberOfBits + NumberOfBitsInANibble - 1)/NumberOfBitsInANibble);
 			ThrowIfTotalNumberOfBitsRequiredExceedsMaximumPossible();
 				
 			ConversionFactor = GetTwoToThePowerOf(NumberOfFractionalBits);
