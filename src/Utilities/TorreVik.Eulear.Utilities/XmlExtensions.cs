@@ -33,9 +33,9 @@ namespace TorreVik.Eulear.Utilities
                 return attribute;
             }
             var ordinalOfElement = element.ElementsBeforeSelf().Count() + 1;
-            var message = "No " + attributeName + ' ' + "specified for " +
-                CommonMath.GetNumberAsOrdinalString(ordinalOfElement) + ' ' + 
-                "<" + element.Name + ">" + ' ' + "element.";
+            var message = "No " + attributeName + " specified for " +
+                CommonMath.GetNumberAsOrdinalString(ordinalOfElement) +
+                " <" + element.Name + "> element.";
             throw element.CreateXmlExceptionFor(message, null);
         }
 
@@ -52,10 +52,10 @@ namespace TorreVik.Eulear.Utilities
                 var additionalInfo = parentElement == null
                     ? String.Empty
                     : " on " + CommonMath.GetNumberAsOrdinalString(
-                        parentElement.ElementsBeforeSelf().Count() + 1) + ' ' +
-                            "<" + attribute.Parent.Name + ">" + ' ' + "element";
-                var message = "Could not interpret value of " + '\"' + 
-                    attribute.Name + '\"' + ' ' + "attribute" + additionalInfo
+                        parentElement.ElementsBeforeSelf().Count() + 1) +
+                            " <" + parentElement.Name + "> element";
+                var message = "Could not interpret value of \"" +
+                    attribute.Name + "\" attribute" + additionalInfo
                     + ": " + exception.Message;
                 throw attribute.CreateXmlExceptionFor(message, exception);
             }
